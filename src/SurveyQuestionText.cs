@@ -1,0 +1,17 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class SurveyQuestionText : MonoBehaviour {
+    public Transform Parent;
+
+	// Use this for initialization
+	void Start () {
+        int current = Parent.GetSiblingIndex ();
+        Text t = GetComponent<Text> ();
+        // The key comes from the question's sibling index, e.g. "survey.question.0.text".
+        t.text = TextResource.GetString ("survey.question." + current + ".text");
+	}
+	
+	// Update is called once per frame
+	void Update () {}
+}
