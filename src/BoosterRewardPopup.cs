@@ -16,16 +16,19 @@ public class BoosterRewardPopup : MonoBehaviour
 		// A select handler has to run before the popup is enabled, or OnEnable checks an empty
 		// placement.
 		placementName = AdManager.PlacementBoosterHype;
+		type = BoosterType.Hype;
 	}
 
 	public void OnMultiplierBoosterSelected()
 	{
 		placementName = AdManager.PlacementBoosterMultiplier;
+		type = BoosterType.Income;
 	}
 
 	public void OnTimerBoosterSelected()
 	{
 		placementName = AdManager.PlacementBoosterTimer;
+		type = BoosterType.Speed;
 	}
 
 	public void OnEnable()

@@ -123,8 +123,8 @@ public class EventTracker : MonoBehaviour
             }
         }
 
-        // Only hours, minutes and seconds are shown; 26 hours offline displays as "02:00:00".
-        string offlineText = string.Format ("{0:D2}:{1:D2}:{2:D2}", offline.Hours, offline.Minutes, offline.Seconds);
+        // Whole hours, then minutes and seconds: 26 hours offline displays as "26:00:00".
+        string offlineText = string.Format ("{0:D2}:{1:D2}:{2:D2}", (int)offline.TotalHours, offline.Minutes, offline.Seconds);
         // Waits until a popup has subscribed to the event.
         while (OnAppResumed == null)
         {

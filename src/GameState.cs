@@ -86,7 +86,7 @@ public class GameState
         // The gain must be computed before LifeTimeIncome changes, because the formula reads it.
         var followersGot = CalculateSuperFollowersGained();
         TotalSuperFollowers = TotalSuperFollowers.Add(followersGot);
-        LifeTimeIncome = LifeTimeIncome.Add(IncomeEngine.Income);
+        LifeTimeIncome = LifeTimeIncome.Add(IncomeEngine.TotalIncome);
         // This runs after TotalSuperFollowers is updated, so the new engine gets the new total.
         CreateNewIncomeState();
     }

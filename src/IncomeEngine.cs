@@ -108,7 +108,7 @@ public class IncomeEngine
         //For each resource
         foreach (Resource r in resources)
         {
-            var p = r.Step(deltaTime, GetGlobalIncomeMultiplier(), GetGlobalSpeedMultiplier());
+            var p = r.Step(deltaTime, GetGlobalIncomeMultiplier(), GetGlobalSpeedMultiplier(), HypeMultiplier);
             netIncome = netIncome.Add(p);
         }
 
@@ -148,14 +148,10 @@ public class IncomeEngine
                 // through the final step.
                 if (accumulatedTime + time < deltaTime)
                 {
-                    // Step itself also lowers booster times by the same amount, so each booster
-                    // loses that time twice.
-                    netIncome = netIncome.Add(this.Step(time - accumulatedTime, 1f));
+                    // Step counts every booster down, so each one's time is what is left of it.
+                    netIncome = netIncome.Add(this.Step(time, 1f));
                     accumulatedTime += time;
                 }
-                // Every active booster is reduced by the whole gap, including those that outlast
-                // it.
-                booster.Time = Mathf.Max(time - deltaTime, 0);
             }
         }
 
@@ -172,7 +168,7 @@ public class IncomeEngine
 
 
     /// <summary>
-    /// Clears Income to zero when num equals it exactly, otherwise adds num to it.
+    /// Clears Income to zero when num equals it exactly, otherwise takes num from it.
     /// </summary>
     public void SubtractFromIncome(BigNum num)
     {
@@ -182,7 +178,7 @@ public class IncomeEngine
         }
         else
         {
-            Income = Income.Add(num);
+            Income = Income.Subtract(num);
         }
     }
 

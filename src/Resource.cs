@@ -70,15 +70,12 @@ public class Resource
     /// Moves the cycle on by deltaTime and returns the income for every cycle completed, or zero
     /// while the network is stopped.
     /// </summary>
-    public BigNum Step(float deltaTime, BigNum globalIncomeMultiplier, BigNum globalSpeedMultiplier)
+    public BigNum Step(float deltaTime, BigNum globalIncomeMultiplier, BigNum globalSpeedMultiplier, float HypeMultiplier)
     {
         if (Mode == ResourceRunMode.Stopped)
         {
             return new BigNum(0);
         }
-
-        //multipliers
-        float HypeMultiplier = 1.1f;
 
         //Add all multipliers to calculate cycle progress
         var totalMultiplier = this.SpeedMultiplier.Multiply(globalSpeedMultiplier).Multiply(deltaTime).Multiply(boosterSpeedMultiplier);
