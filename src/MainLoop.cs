@@ -105,7 +105,7 @@ public class MainLoop : MonoBehaviour
         var dt = Time.deltaTime;
         State.IncomeEngine.Step(dt);
         // Income is advanced by this frame's time before the total is read for display.
-        TotalIncomeText.text = NumberFormatter.GetDisplayFormat(State.IncomeEngine.Income);
+        TotalIncomeText.text = NumberFormatter.GetDisplayFormat(State.IncomeEngine.Income, true);
 
         string prefix = NumberFormatter.GetDisplayPrefix(State.IncomeEngine.Income);
 

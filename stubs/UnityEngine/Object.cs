@@ -213,8 +213,8 @@ namespace UnityEngine
                     if (f.GetValue(c) != null || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
                     if (f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
                     else if (f.FieldType == typeof(string)) f.SetValue(c, string.Empty);
-                    else if (f.FieldType == typeof(AnimationCurve) || (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)))
-                        f.SetValue(c, Activator.CreateInstance(f.FieldType));
+                    else if (f.FieldType == typeof(AnimationCurve)) f.SetValue(c, new AnimationCurve());
+                    else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(f.FieldType));
                 }
             }
             components.Add(c);

@@ -47,7 +47,11 @@ namespace UnityEngine
         public static void Log(object message) { Write(message, LogType.Log); }
         public static void LogWarning(object message) { Write(message, LogType.Warning); }
         public static void LogError(object message) { Write(message, LogType.Error); }
-        public static void LogException(Exception exception) { Write(exception, LogType.Exception); }
+        public static void LogException(Exception exception)
+        {
+            string at = exception.StackTrace?.Split('\n')[0].Trim();
+            Write(exception.GetType().Name + ": " + exception.Message + " " + at, LogType.Exception);
+        }
 
         private static void Write(object message, LogType type)
         {
