@@ -23,3 +23,10 @@ public class Booster
         Time += time;
     }
 }
+
+public enum BoosterType
+{
+    Hype,
+    Speed,
+    Income
+}

@@ -16,3 +16,9 @@ public static class BuildInfo
 
     public static string PlatformString { get { return Platform.ToString(); } }
 }
+
+public enum PlatformId
+{
+    IOS,
+    Android
+}

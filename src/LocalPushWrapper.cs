@@ -44,11 +44,20 @@ public class LocalPushWrapper
 
 	public static void ScheduleNotice (NoticeType t, DateTime fireDate, string message, string customId = "")
 	{
-        // This reads a different preference key from the one Toggle writes.
-        if (PlayerPrefs.GetInt("notifications_enabled", 1) == 0)
+        if (!IsAllowed())
         {
             return;
         }
         LocalPushWrapperAndroid.ScheduleNotice (t, fireDate, message, customId);
     }
+}
+
+/// <summary>
+/// The kind of a scheduled reminder. The number is saved with each Android notice id, so existing
+/// values must keep their numbers.
+/// </summary>
+public enum NoticeType
+{
+    NOTICE_LAST_PLAYED = 0,
+    NOTICE_BOOSTER = 1
 }

@@ -155,3 +155,12 @@ public class LocalPushWrapperAndroid
         }
     }
 }
+
+/// <summary>
+/// A scheduled Android notification's id together with the kind of reminder it is.
+/// </summary>
+public class AndroidNoticeId
+{
+    public NoticeType type;
+    public int id;
+}

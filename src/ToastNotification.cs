@@ -82,3 +82,18 @@ public class ToastNotification : MonoBehaviour
         return Body.gameObject.activeInHierarchy;
     }
 }
+
+/// <summary>
+/// The network a toast or booster is about. The value is the network index (the order BoosterPopup
+/// gives), so an upgrade's Target casts to it, and -1 stands for all networks.
+/// </summary>
+public enum BonusFeedItem
+{
+    ALLNETWORKS = -1,
+    TWITTER = 0,
+    FACEBOOK = 1,
+    SNAPCHAT = 2,
+    INSTAGRAM = 3,
+    TUMBLR = 4,
+    YOUTUBE = 5
+}

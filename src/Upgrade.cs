@@ -36,3 +36,17 @@ public static class UpgradeExtenstions
         return u.IsAffordable;
     }
 }
+
+/// <summary>
+/// What an upgrade or milestone raises. The data names these by their exact names, which are
+/// parsed with Enum.Parse.
+/// </summary>
+public enum UpgradeType
+{
+    Income,
+    Speed,
+    Prestige,
+    Hype,
+    Boost,
+    Milestone
+}
