@@ -34,7 +34,7 @@ public static class Scene
         Add<EventTracker>(Make("EventTracker", root.transform));
         var audio = Add<AudioManager>(Make("AudioManager", root.transform));
         Set(audio, "musicClip", Clip("music", 60));
-        audio.MusicSpeaker = Add<AudioSource>(Make("Music", audio.transform));
+        audio.MusicSpeaker = Add<AudioSource>(Make("MusicSpeaker", audio.transform));
         var ads = Add<AdManager>(Make("AdManager", root.transform));
         var tutorials = Add<TutorialManager>(Make("TutorialManager", root.transform));
         var mainLoop = Add<MainLoop>(Make("MainLoop", root.transform));
@@ -306,9 +306,8 @@ public static class Scene
         var buyable = Make("BuyableItemFrame", go.transform);
         buyable.SetActive(false);
         Set(network, "BuyableItemFrame", buyable);
-        var buy = Button("BuyableButton", buyable.transform, "", network.ExpandClick);
-        Set(network, "BuyableButton", buy);
-        Set(network, "BuyableCostText", buy.GetComponentInChildren<Text>(true));
+        Set(network, "BuyableCostText", Label("Price", buyable.transform));
+        Set(network, "BuyableButton", Button("BuyableButton", buyable.transform, "Unlock", network.ExpandClick));
         var locked = Label("LockedItemFrame", go.transform, "Locked").gameObject;
         locked.SetActive(false);
         Set(network, "LockedItemFrame", locked);
