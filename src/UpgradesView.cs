@@ -64,6 +64,7 @@ public class UpgradesView : MonoBehaviour
     private void AddItem(Upgrade upgrade)
     {
         GameObject item = Instantiate(ItemTemplate, Container);
+        item.name = "Upgrade" + upgrade.Index;
         item.SetActive(true);
 
         Transform t = item.transform;
