@@ -23,7 +23,9 @@ public sealed class SurveyService : IDisposable
 
     public SurveyService()
     {
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(AppContext.BaseDirectory, "SaveData"));
+        string saves = Path.Combine(AppContext.BaseDirectory, "SaveData");
+        if (Directory.Exists(saves)) Directory.Delete(saves, true);
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", saves);
         var probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
         int port = ((IPEndPoint)probe.LocalEndpoint).Port;
