@@ -171,6 +171,7 @@ public static class Scene
             boosterPopup.Networks[i] = Add<Image>(Make(i < 6 ? "Network" + i + "Icon" : "AllNetworksIcon", boosterPopup.NetworksGroup.transform)).gameObject;
         }
         boosterPopup.HypeObject = Add<Image>(Make("HypeIcon", boosterPopupElement.transform)).gameObject;
+        boosterPopup.HypeObject.SetActive(false);
         reward.WatchAdButton = Button("WatchAd", boosterPopupElement.transform, "Watch ad", reward.OnWatchAdClicked, () => anim.CloseOverlayElement(boosterPopupElement));
         Button("Close", boosterPopupElement.transform, "Close", () => anim.CloseOverlayElement(boosterPopupElement));
         var boosterButtons = new Button[3];

@@ -76,6 +76,7 @@ public abstract class GameTest : IDisposable
         PlayerPrefs.DeleteAll();
         // The popup of a scene already destroyed still listens to this static event.
         typeof(EventTracker).GetField("OnAppResumed", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        EventTracker.IsShowingAds = false;
         Application.logMessageReceived += OnLog;
     }
 
@@ -132,14 +133,15 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>
-    /// Saves a game with this many followers, as a returning player has; edit changes it first.
+    /// Saves a game with this many followers, of all those earned, as a returning player has; edit
+    /// changes it first.
     /// A player with followers has the tutorials turned off at start.
     /// </summary>
-    protected static void Seed(float followers, Action<GameState> edit = null)
+    protected static void Seed(float followers, float earned = 0, Action<GameState> edit = null)
     {
         PlayerPrefs.SetString("first_app_start", DateTime.Now.ToString());
         var fresh = new GameState();
-        var engine = new IncomeEngine(new BigNum(followers), new BigNum(followers), new BigNum(1), new BigNum(1), Constants.SuperFollowerBonus, new List<int>(), new List<Booster>());
+        var engine = new IncomeEngine(new BigNum(followers), new BigNum(Math.Max(followers, earned)), new BigNum(1), new BigNum(1), Constants.SuperFollowerBonus, new List<int>(), new List<Booster>());
         var state = new GameState(DateTime.Now, fresh.Resources, engine, new BigNum(0), new BigNum(0));
         edit?.Invoke(state);
         GameState.Save(state);
