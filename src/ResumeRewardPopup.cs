@@ -88,6 +88,7 @@ public class ResumeRewardPopup : MonoBehaviour
 
     public void OnAdWatched()
     {
+        EventTracker.IsShowingAds = false;
         // rewardMultiplier is computed but the step below passes a fixed 2.
         float rewardMultiplier = Mathf.Max(1.0f, (float)(AdManager.Instance.GetRewardValue(AdManager.PlacementResumeReward)));
         GameState state = GameState.Load ();
