@@ -21,6 +21,7 @@ public static class Scene
 {
     private static readonly Material Grayscale = new Material("Grayscale");
     private static readonly AnimationCurve Curve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
+    private static readonly AnimationCurve Pulse = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 1), new Keyframe(1, 0));
 
     /// <summary>
     /// The scene's root, inactive until the player loop loads it. Objects come in the order their
@@ -59,7 +60,7 @@ public static class Scene
         anim.activeElement = mainView;
         mainLoop.MainView = mainView.gameObject;
         mainLoop.TotalIncomeText = Label("Total", mainView.transform, "0");
-        Add<CounterAnimator>(mainLoop.TotalIncomeText.gameObject).Curve = Curve;
+        Add<CounterAnimator>(mainLoop.TotalIncomeText.gameObject).Curve = Pulse;
         mainLoop.TotalIncomeTextPrefix = Label("TotalPrefix", mainView.transform);
         mainLoop.ExpandMultiplierButton = Button("ExpandMultiplier", mainView.transform, "x1");
         Add<LargeButton>(mainLoop.ExpandMultiplierButton.gameObject);
@@ -96,7 +97,7 @@ public static class Scene
             var click = Add<ButtonClick>(button.gameObject);
             Set(click, "buttonSound", Clip("button", 0.1f));
             button.onClick.AddListener(click.PlayButtonSound);
-            Add<ButtonAnimator>(button.gameObject).Curve = Curve;
+            Add<ButtonAnimator>(button.gameObject).Curve = Pulse;
         }
 
         // Six managers with rising prices, in a scrolling list.
@@ -284,7 +285,7 @@ public static class Scene
         Set(Add<GrayscaleElement>(go), "GrayscaleMaterial", Grayscale);
         Set(network, "IconHolder", Add<Image>(Make("Icon", go.transform)).gameObject);
         var trigger = Button("Trigger", go.transform, "Post", network.TriggerClick);
-        Add<ButtonAnimator>(trigger.gameObject).Curve = Curve;
+        Add<ButtonAnimator>(trigger.gameObject).Curve = Pulse;
         Set(network, "Trigger", trigger);
         Set(network, "FrameBGButton", Button("Frame", go.transform, "", network.TriggerClick));
         Set(network, "ProgressBar", Add<Image>(Make("ProgressBar", go.transform)));

@@ -9,11 +9,6 @@ public class BoosterAndPrestigeTests : GameTest
     {
     }
 
-    private static bool Interactable(string path)
-    {
-        return Find(path).GetComponent<Button>().interactable;
-    }
-
     private static void Watch(string booster)
     {
         Play("click " + booster, "wait 0.5", "click BoosterPopup/WatchAd", "wait 0.5");

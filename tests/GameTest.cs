@@ -127,6 +127,17 @@ public abstract class GameTest : IDisposable
         return Find(path).GetComponent<Text>().text;
     }
 
+    protected static bool Interactable(string path)
+    {
+        return Find(path).GetComponent<Button>().interactable;
+    }
+
+    // A speaker of the pool plays this clip now.
+    protected static bool Playing(string clip)
+    {
+        return AudioManager.Instance.GetComponentsInChildren<AudioSource>().Any(s => s.isPlaying && s.clip != null && s.clip.name == clip);
+    }
+
     protected static float Followers
     {
         get { return Engine.Income.GetSmallNumber(); }

@@ -9,11 +9,6 @@ public class ManagerAndUpgradeTests : GameTest
     {
     }
 
-    private static bool Interactable(string path)
-    {
-        return Find(path).GetComponent<Button>().interactable;
-    }
-
     [Fact]
     public void AnAffordableManagerIsFlaggedAndHiredRunsItsNetworkAlsoAfterARestart()
     {
@@ -64,6 +59,7 @@ public class ManagerAndUpgradeTests : GameTest
         Assert.Equal(500f, Followers, 0.01f);
         Assert.Equal(3f, State.Resources[0].IncomeMultiplier.GetSmallNumber());
         Assert.Equal("Catchy Hashtags", Text("Toast/Title"));
+        Assert.True(Playing("toast"));
         Assert.Null(Find("Upgrade0"));
         Assert.Equal(Constants.Upgrades.Length - 1, Find("UpgradesView/List").transform.childCount);
 

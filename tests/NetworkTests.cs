@@ -9,11 +9,6 @@ public class NetworkTests : GameTest
     {
     }
 
-    private static AudioSource[] Speakers
-    {
-        get { return AudioManager.Instance.GetComponentsInChildren<AudioSource>(); }
-    }
-
     [Fact]
     public void ATapRunsOneCycleAndASecondTapHypesIt()
     {
@@ -25,12 +20,12 @@ public class NetworkTests : GameTest
         Play("click Network1/Trigger");
         Assert.Equal(ResourceRunMode.Single, network.Mode);
         Assert.False(network.Hyped);
-        Assert.Contains(Speakers, s => s.clip != null && s.clip.name == "click" && s.isPlaying);
+        Assert.True(Playing("click"));
         Assert.Null(Find("HypeParticle(Clone)"));
 
         Play("click Network1/Trigger");
         Assert.True(network.Hyped);
-        Assert.Contains(Speakers, s => s.clip != null && s.clip.name == "hype" && s.isPlaying);
+        Assert.True(Playing("hype"));
         Assert.NotNull(Find("HypeParticle(Clone)"));
 
         Play("wait 1.5");
