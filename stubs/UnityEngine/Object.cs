@@ -75,6 +75,7 @@ namespace UnityEngine
             GameObject source = original as GameObject ?? (original as Component).gameObject;
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject copy = CloneTree(source, map);
+            copy.name = source.name + "(Clone)";
             foreach (var pair in map.ToList())
             {
                 if (pair.Key is Component) CopyFields(pair.Key, pair.Value, map);
