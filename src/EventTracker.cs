@@ -81,6 +81,7 @@ public class EventTracker : MonoBehaviour
         else 
     	{            
             lastLoggedTime = Time.time;
+            LocalPushWrapperAndroid.CheckForNotifications();
 
             GameState state = GameState.Load ();
     		TimeSpan timeOffline = DateTime.Now.Subtract(state.TimeStamp);

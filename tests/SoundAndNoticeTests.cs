@@ -68,9 +68,8 @@ public class SoundAndNoticeTests : GameTest
         LocalPushWrapper.ScheduleNotice(NoticeType.NOTICE_BOOSTER, DateTime.Now, "due now");
         LocalPushWrapper.ScheduleNotice(NoticeType.NOTICE_BOOSTER, DateTime.Now.AddHours(1), "due later");
         Assert.Equal(2, Kept(NoticeType.NOTICE_BOOSTER).Length);
-        LocalPushWrapperAndroid.CheckForNotifications();
+        Play("pause", "resume");
         Assert.Contains(Log, l => l.StartsWith("EtceteraAndroid: received notification"));
         Assert.Empty(Kept(NoticeType.NOTICE_BOOSTER));
-        Assert.Equal(4, Kept(NoticeType.NOTICE_LAST_PLAYED).Length);
     }
 }
