@@ -14,19 +14,11 @@ public static class TextResource
     private static Dictionary<string, string> texts;
 
     /// <summary>
-    /// The static constructor runs on first use, so the texts are loaded before any read. A missing
-    /// file leaves the table empty, and every key then comes back as itself.
+    /// The static constructor runs on first use, so the texts are loaded before any read.
     /// </summary>
     static TextResource()
     {
-        TextAsset asset = Resources.Load<TextAsset>(TEXTS_LOCATION);
-        if (asset == null)
-        {
-            Debug.LogWarning("No texts found at Resources/" + TEXTS_LOCATION);
-            texts = new Dictionary<string, string>();
-            return;
-        }
-        texts = JsonConvert.DeserializeObject<Dictionary<string, string>>(asset.text);
+        texts = JsonConvert.DeserializeObject<Dictionary<string, string>>(Resources.Load<TextAsset>(TEXTS_LOCATION).text);
     }
 
     /// <summary>
@@ -35,7 +27,7 @@ public static class TextResource
     public static string GetString(string key)
     {
         string text;
-        if (key != null && texts.TryGetValue(key, out text))
+        if (texts.TryGetValue(key, out text))
         {
             return text;
         }

@@ -66,8 +66,7 @@ public class TutorialManager : MonoBehaviour
     /// </summary>
     public bool OkToShowTutorial()
     {
-        bool popupShowing = AnimManager != null && AnimManager.PupupIsShowing;
-        return TutorialEnabled && !TutorialIsPlaying() && !popupShowing;
+        return TutorialEnabled && !TutorialIsPlaying() && !AnimManager.PupupIsShowing;
     }
 
     /// <summary>
@@ -79,9 +78,6 @@ public class TutorialManager : MonoBehaviour
         EventTracker.Instance.LogGeneric("Tutorial_Boosters");
         ShowTutorial(9);
         ES2.Save("true", "HasSeenTutorialNine");
-        if (BoosterManager != null)
-        {
-            BoosterManager.GrayscaleBoosters();
-        }
+        BoosterManager.GrayscaleBoosters();
     }
 }

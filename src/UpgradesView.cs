@@ -13,8 +13,7 @@ public class UpgradesView : MonoBehaviour
     // An inactive item carrying LayoutItem, so each copy resets the layout when added or removed.
     public GameObject ItemTemplate;
 
-    private List<GameObject> items = new List<GameObject>();
-    // Upgrades and buy buttons in item order.
+    // The listed upgrades and their buy buttons, in item order.
     private List<Upgrade> listedUpgrades = new List<Upgrade>();
     private List<Button> buyButtons = new List<Button>();
 
@@ -31,12 +30,8 @@ public class UpgradesView : MonoBehaviour
         BigNum income = MainLoop.Instance.State.IncomeEngine.Income;
         for (int i = 0; i < listedUpgrades.Count; i++)
         {
-            Upgrade upgrade = listedUpgrades[i];
-            upgrade.IsAffordable = income.IsGreaterThan(upgrade.Cost) || income.IsEqualTo(upgrade.Cost);
-            if (buyButtons[i].interactable != upgrade.IsAffordable)
-            {
-                buyButtons[i].interactable = upgrade.IsAffordable;
-            }
+            listedUpgrades[i].IsAffordable = !listedUpgrades[i].Cost.IsGreaterThan(income);
+            buyButtons[i].interactable = listedUpgrades[i].IsAffordable;
         }
     }
 
@@ -45,54 +40,42 @@ public class UpgradesView : MonoBehaviour
     /// </summary>
     public void Rebuild()
     {
-        foreach (GameObject item in items)
+        foreach (Button button in buyButtons)
         {
-            Destroy(item);
+            Destroy(button.transform.parent.gameObject);
         }
-        items.Clear();
         listedUpgrades.Clear();
         buyButtons.Clear();
 
-        BigNum income = MainLoop.Instance.State.IncomeEngine.Income;
         foreach (Upgrade upgrade in MainLoop.Instance.State.IncomeEngine.GetAvailableUpgrades())
         {
-            upgrade.IsAffordable = income.IsGreaterThan(upgrade.Cost) || income.IsEqualTo(upgrade.Cost);
-            AddItem(upgrade);
+            GameObject item = Instantiate(ItemTemplate, Container);
+            item.name = "Upgrade" + upgrade.Index;
+            item.SetActive(true);
+
+            Transform t = item.transform;
+            t.GetChild(0).GetComponent<Text>().text = upgrade.Title();
+            t.GetChild(1).GetComponent<Text>().text = upgrade.Description();
+            t.GetChild(2).GetComponent<Text>().text = NumberFormatter.GetDisplayFormat(upgrade.Cost, false, true);
+            Button buyButton = t.GetChild(3).GetComponent<Button>();
+            buyButton.onClick.AddListener(() => Buy(upgrade));
+
+            listedUpgrades.Add(upgrade);
+            buyButtons.Add(buyButton);
         }
     }
 
-    private void AddItem(Upgrade upgrade)
-    {
-        GameObject item = Instantiate(ItemTemplate, Container);
-        item.name = "Upgrade" + upgrade.Index;
-        item.SetActive(true);
-
-        Transform t = item.transform;
-        t.GetChild(0).GetComponent<Text>().text = upgrade.Title();
-        t.GetChild(1).GetComponent<Text>().text = upgrade.Description();
-        t.GetChild(2).GetComponent<Text>().text = NumberFormatter.GetDisplayFormat(upgrade.Cost, false, true);
-
-        Button buyButton = t.GetChild(3).GetComponent<Button>();
-        buyButton.interactable = upgrade.IsAffordable;
-        buyButton.onClick.AddListener(() => Buy(upgrade));
-
-        items.Add(item);
-        listedUpgrades.Add(upgrade);
-        buyButtons.Add(buyButton);
-    }
-
     /// <summary>
-    /// Affordability is checked against the income at the click, not the flag from the last frame.
-    /// The state is saved before the list is rebuilt without the bought upgrade.
+    /// Takes the cost, applies the upgrade with its toast, saves, and lists the rest.
     /// </summary>
     private void Buy(Upgrade upgrade)
     {
-        IncomeEngine engine = MainLoop.Instance.State.IncomeEngine;
-        if (upgrade.Cost.IsGreaterThan(engine.Income))
+        if (!upgrade.IsAffordable)
         {
             return;
         }
 
+        IncomeEngine engine = MainLoop.Instance.State.IncomeEngine;
         engine.SubtractFromIncome(upgrade.Cost);
         engine.ApplyUpgrade(upgrade);
         GameState.Save(MainLoop.Instance.State);

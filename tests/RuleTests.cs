@@ -48,9 +48,9 @@ public class RuleTests
     {
         var state = new GameState();
         var engine = state.IncomeEngine;
-        engine.ApplyUpgrade(new Upgrade { Index = 1, Target = 1, Type = UpgradeType.Income, Value = 3 });
-        engine.ApplyUpgrade(new Upgrade { Index = 2, Target = -1, Type = UpgradeType.Speed, Value = 2 });
-        engine.ApplyUpgrade(new Upgrade { Index = 3, Target = -1, Type = UpgradeType.Prestige, Value = 5 });
+        engine.ApplyUpgrade(new Upgrade { Index = 1, ResourceKey = "upgrade.test", Target = 1, Type = UpgradeType.Income, Value = 3 });
+        engine.ApplyUpgrade(new Upgrade { Index = 2, ResourceKey = "upgrade.test", Target = -1, Type = UpgradeType.Speed, Value = 2 });
+        engine.ApplyUpgrade(new Upgrade { Index = 3, ResourceKey = "upgrade.test", Target = -1, Type = UpgradeType.Prestige, Value = 5 });
         Assert.Equal(3f, state.Resources[1].IncomeMultiplier.GetSmallNumber());
         Assert.Equal(1f, state.Resources[0].IncomeMultiplier.GetSmallNumber());
         Assert.Equal(2f, engine.GlobalSpeedMultiplier.GetSmallNumber());
