@@ -124,31 +124,15 @@ public static class ES2
 
     static void WriteFile(string file, JToken token)
     {
-        string path = PathOf(file);
-        Directory.CreateDirectory(Path.GetDirectoryName(path));
-        // Written next to the file first, so a failed write never leaves half a file.
-        string temp = path + ".tmp";
-        File.WriteAllText(temp, token.ToString(Formatting.Indented));
-        File.Move(temp, path, true);
+        File.WriteAllText(PathOf(file), token.ToString(Formatting.Indented));
     }
 
     /// <summary>
     /// Builds types without a default constructor through the public constructor whose parameter
-    /// names all match stored members (case-insensitive); other private setters are used as well.
+    /// names all match stored members (case-insensitive).
     /// </summary>
     class ConstructorResolver : DefaultContractResolver
     {
-        protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
-        {
-            JsonProperty property = base.CreateProperty(member, memberSerialization);
-            PropertyInfo info = member as PropertyInfo;
-            if (info != null && info.SetMethod != null)
-            {
-                property.Writable = true;
-            }
-            return property;
-        }
-
         protected override JsonObjectContract CreateObjectContract(Type objectType)
         {
             JsonObjectContract contract = base.CreateObjectContract(objectType);
