@@ -36,7 +36,6 @@ namespace AppodealAds.Unity.Api
         // Recorded settings; nothing reads them back.
         static string appKey;
         static bool hasConsent;
-        static int initialisedTypes;
         static int loadedTypes;
         static bool locationCheckDisabled;
         static bool storageCheckDisabled;
@@ -53,7 +52,6 @@ namespace AppodealAds.Unity.Api
         {
             Appodeal.appKey = appKey;
             Appodeal.hasConsent = hasConsent;
-            initialisedTypes |= adTypes;
             loadedTypes |= adTypes;
             Debug.Log("Appodeal: initialized ad types " + adTypes + ", consent " + hasConsent);
         }
