@@ -149,7 +149,7 @@ public class IncomeEngine
                 if (accumulatedTime + time < deltaTime)
                 {
                     // Step counts every booster down, so each one's time is what is left of it.
-                    netIncome = netIncome.Add(this.Step(time, 1f));
+                    netIncome = netIncome.Add(this.Step(time, multiplier));
                     accumulatedTime += time;
                 }
             }
@@ -159,7 +159,7 @@ public class IncomeEngine
         if (deltaTime > accumulatedTime)
         {
             //If we passed all those boosters than just apply a normal step
-            netIncome = netIncome.Add(this.Step(deltaTime - accumulatedTime));
+            netIncome = netIncome.Add(this.Step(deltaTime - accumulatedTime, multiplier));
         }
 
         return netIncome;

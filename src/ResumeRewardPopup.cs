@@ -70,7 +70,7 @@ public class ResumeRewardPopup : MonoBehaviour
         // Offline income is recomputed from the saved timestamp at click time, not taken from the
         // numbers shown.
         TimeSpan timeOffline = DateTime.Now.Subtract(state.TimeStamp);
-        state.IncomeEngine.Step ((float)timeOffline.TotalSeconds, 1);
+        state.IncomeEngine.UnPauseStep ((float)timeOffline.TotalSeconds, 1);
         GameState.Save(state);
         MainLoop.Instance.SetState (state);
     }
@@ -93,7 +93,7 @@ public class ResumeRewardPopup : MonoBehaviour
         float rewardMultiplier = Mathf.Max(1.0f, (float)(AdManager.Instance.GetRewardValue(AdManager.PlacementResumeReward)));
         GameState state = GameState.Load ();
         TimeSpan timeOffline = DateTime.Now.Subtract(state.TimeStamp);
-        state.IncomeEngine.Step ((float)timeOffline.TotalSeconds, 2);
+        state.IncomeEngine.UnPauseStep ((float)timeOffline.TotalSeconds, 2);
         GameState.Save(state);
         MainLoop.Instance.SetState (state);
     }

@@ -46,11 +46,21 @@ public class OfflineTests : GameTest
         Assert.Null(Find("ResumeRewardPopup"));
         Assert.InRange(Followers, saved + 600, saved + 603);
 
+        // An hour's income booster runs out while away: the popup and both buttons pay it for its hour alone.
+        Play("click IncomeBooster", "wait 0.5", "click BoosterPopup/WatchAd", "wait 0.5");
+        saved = Away(TimeSpan.FromHours(2));
+        float shown = float.Parse(Text("ResumeRewardPopup/Earnings").Replace(" ", ""));
+        Assert.InRange(shown, 10795, 10800);
+        Play("click ResumeRewardPopup/Continue", "wait 1");
+        Assert.InRange(Followers, saved + shown, saved + shown + 3);
+
+        Play("click IncomeBooster", "wait 0.5", "click BoosterPopup/WatchAd", "wait 0.5");
         saved = Away(TimeSpan.FromHours(26));
         Assert.Equal("26:00:00", Text("ResumeRewardPopup/TimeOffline"));
+        shown = float.Parse(Text("ResumeRewardPopup/Earnings").Replace(" ", ""));
         Play("click ResumeRewardPopup/WatchAd", "wait 1");
         Assert.Contains("Appodeal: showing rewarded video at placement ResumeRewardedAd", Log);
-        Assert.InRange(Followers, saved + 2 * 93600, saved + 2 * 93600 + 3);
+        Assert.InRange(Followers, saved + 2 * shown, saved + 2 * shown + 3);
 
         saved = Away(TimeSpan.FromMinutes(10));
         Assert.NotNull(Find("ResumeRewardPopup"));
