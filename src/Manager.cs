@@ -162,7 +162,6 @@ public class Manager : MonoBehaviour
 
         if(hireButton != null)
         {
-            hireButton.interactable = true;
             hireButton.gameObject.SetActive(true);
         }
 

@@ -64,7 +64,7 @@ public class BoosterAndPrestigeTests : GameTest
     {
         Seed(1e15f, 4e15f, state => state.Resources[0].ChangeResourceRunMode(ResourceRunMode.Auto));
         Start();
-        Play("click UpgradesButton", "wait 1", "click Upgrade0/Buy", "click HomeButton", "wait 1", "click ExpandMultiplier", "click Network1/BuyableItemFrame/BuyableButton");
+        Play("click UpgradesButton", "wait 1", "click Upgrade0/Buy", "click ManagersButton", "wait 1", "click HomeButton", "wait 1", "click ExpandMultiplier", "click Network1/BuyableItemFrame/BuyableButton");
         Assert.Equal(10, State.Resources[1].Count);
 
         Play("click PrestigeButton", "wait 0.5");
@@ -87,5 +87,7 @@ public class BoosterAndPrestigeTests : GameTest
         Assert.NotNull(Find("Upgrade0"));
         Play("click ManagersButton", "wait 1");
         Assert.Null(Find("Manager0/PurchaseConfirm"));
+        Assert.True(Interactable("Manager0/Hire"));
+        Assert.False(Interactable("Manager3/Hire"));
     }
 }
