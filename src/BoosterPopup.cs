@@ -19,8 +19,7 @@ public class BoosterPopup : MonoBehaviour
     public void HypeBooster()
     {
         Header.text = TextResource.GetString("booster.popup.body.hype");
-        // HypeObject is never turned off here, so it stays active if the popup is later reused for
-        // another booster.
+        NetworksGroup.SetActive(false);
         HypeObject.SetActive(true);
         boostType = BoosterType.Hype;
     }
@@ -29,6 +28,7 @@ public class BoosterPopup : MonoBehaviour
     {
         Header.text = TextResource.GetString("booster.popup.body.timer");
         NetworksGroup.SetActive(true);
+        HypeObject.SetActive(false);
         boostType = BoosterType.Speed;
         // Every icon is hidden first so only the one for itemType stays visible.
         DisableNetworks();
@@ -64,6 +64,7 @@ public class BoosterPopup : MonoBehaviour
     {
         Header.text = TextResource.GetString("booster.popup.body.multiplier");
         NetworksGroup.SetActive(true);
+        HypeObject.SetActive(false);
         boostType = BoosterType.Income;
         DisableNetworks();
         switch (itemType)

@@ -21,10 +21,14 @@ public class BoosterAndPrestigeTests : GameTest
         Start();
         Assert.True(Interactable("SpeedBooster"));
 
-        Play("click SpeedBooster", "wait 0.5");
+        // One popup serves the three boosters, each showing its own icon alone.
+        Play("click HypeBooster", "wait 0.5");
+        Assert.Null(Find("BoosterPopup/Networks"));
+        Play("click BoosterPopup/Close", "wait 0.5", "click SpeedBooster", "wait 0.5");
         Assert.Equal(TextResource.GetString("booster.popup.body.timer"), Text("BoosterPopup/Header"));
         Assert.NotNull(Find("BoosterPopup/Networks/AllNetworksIcon"));
         Assert.Null(Find("BoosterPopup/Networks/Network0Icon"));
+        Assert.Null(Find("BoosterPopup/HypeIcon"));
         Play("click BoosterPopup/WatchAd", "wait 0.5");
         Assert.Contains("Appodeal: showing rewarded video at placement RewardedBooster3", Log);
         Booster speed = Assert.Single(Engine.Boosters);
@@ -57,6 +61,10 @@ public class BoosterAndPrestigeTests : GameTest
         float followers = Followers;
         Play("wait 2.1");
         Assert.Equal(followers + 20 * 2 * 1.2f, Followers, 0.01f);
+
+        Play("click IncomeBooster", "wait 0.5");
+        Assert.NotNull(Find("BoosterPopup/Networks/AllNetworksIcon"));
+        Assert.Null(Find("BoosterPopup/HypeIcon"));
     }
 
     [Fact]
