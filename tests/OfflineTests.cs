@@ -58,6 +58,7 @@ public class OfflineTests : GameTest
         saved = Away(TimeSpan.FromHours(26));
         Assert.Equal("26:00:00", Text("ResumeRewardPopup/TimeOffline"));
         shown = float.Parse(Text("ResumeRewardPopup/Earnings").Replace(" ", ""));
+        Assert.InRange(shown, 97195, 97200);
         Play("click ResumeRewardPopup/WatchAd", "wait 1");
         Assert.Contains("Appodeal: showing rewarded video at placement ResumeRewardedAd", Log);
         Assert.InRange(Followers, saved + 2 * shown, saved + 2 * shown + 3);
