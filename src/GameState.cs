@@ -98,12 +98,6 @@ public class GameState
     /// </summary>
     public static GameState Load()
     {
-        if (ES2.Exists(STATE_LOCATION))
-        {
-            var timeStamp = ES2.Load<DateTime>(STATE_LOCATION+"?tag=timeStamp");
-            Debug.Log("found game state from " + timeStamp);
-        }
-
         if (!ES2.Exists(STATE_LOCATION))
         {
             return new GameState();
@@ -113,6 +107,7 @@ public class GameState
             try
             {
                 var timeStamp = ES2.Load<DateTime>(STATE_LOCATION + "?tag=timeStamp");
+                Debug.Log("found game state from " + timeStamp);
                 var resources = ES2.LoadArray<Resource>(STATE_LOCATION + "?tag=resources");
                 var incomeEngine = ES2.Load<IncomeEngine>(STATE_LOCATION + "?tag=incomeEngine");
                 var lifeTimeIncome = ES2.Load<BigNum>(STATE_LOCATION + "?tag=lifeTimeIncome");

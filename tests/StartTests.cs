@@ -46,5 +46,12 @@ public class StartTests : GameTest
         Assert.True(State.Resources[1].Hyped);
         Assert.InRange(State.Resources[1].Fraction, fraction, fraction + 0.05f);
         Assert.True(State.Resources[0].Cost.IsGreaterThan(new BigNum(4)));
+
+        // A save whose time cannot be read gives a new game.
+        UnityEngine.PlayerLoop.Quit();
+        ES2.Save("not a time", "state.txt?tag=timeStamp");
+        Start();
+        Assert.Equal(1, State.Resources[0].Count);
+        Assert.Equal(0, State.Resources[1].Count);
     }
 }
