@@ -12,6 +12,7 @@ public class SurveyPopup : MonoBehaviour {
     public Transform Container;
     public AnimationManager AnimManager;
 	public bool IsDone = false;
+	private bool isReporting;
 
 	public SurveyPopup Open() {
 		AnimationElement animEl = GetComponent<AnimationElement> ();
@@ -59,6 +60,12 @@ public class SurveyPopup : MonoBehaviour {
 	// Update is called once per frame
 	void Update () { }
 
+    // A send cut short by closing the popup no longer blocks Submit.
+    void OnDisable()
+    {
+        isReporting = false;
+    }
+
     public void OnSubmit()
     {
         // GetComponentInChildren finds only active objects by default, so this is the visible
@@ -73,8 +80,8 @@ public class SurveyPopup : MonoBehaviour {
         }
         int currentQuestionIndex = toggleGroup.transform.GetSiblingIndex();
         List<Toggle> answer = toggleGroup.ActiveToggles().ToList();
-        // Submitting with nothing selected is ignored.
-        if (answer.Count == 0) {
+        // Submitting with nothing selected, or while the last answer is still being sent, is ignored.
+        if (answer.Count == 0 || isReporting) {
             return;
         }
         // The answer is the sibling index of the first selected toggle.
@@ -86,9 +93,11 @@ public class SurveyPopup : MonoBehaviour {
 	private IEnumerator ReportAnswer(int questionIndex, int answerIndex)
     {
         Debug.Log("SURVEY REPORT ANSWER: " + questionIndex + " - " + answerIndex);
+        isReporting = true;
         UnityEngine.Networking.UnityWebRequestAsyncOperation req = Survey.ReportAnswer(questionIndex, string.Empty, answerIndex);
 
         yield return req;
+        isReporting = false;
 
         // The next question is laid out only after the request finishes.
         Setup();

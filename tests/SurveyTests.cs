@@ -38,7 +38,12 @@ public class SurveyTests : GameTest
 
         Play("click SurveyPopup/Submit");
         Assert.Equal(0, Survey.CurrentIndex);
-        Play("toggle Question0/Answer1 on", "toggle Question0/Answer2 on", "click SurveyPopup/Submit", "wait 0.2");
+        Play("toggle Question0/Answer1 on", "toggle Question0/Answer2 on");
+        // A second tap before the answer is sent is ignored.
+        var submit = Find("SurveyPopup/Submit").GetComponent<UnityEngine.UI.Button>();
+        submit.onClick.Invoke();
+        submit.onClick.Invoke();
+        Play("wait 0.2");
         AwaitService("SurveyResponse token=" + API.DeviceToken + " question=0 response=2");
         Assert.Equal(1, ES2.Load<int>("survey.txt?tag=index"));
         Assert.Null(Find("Question0"));
