@@ -200,6 +200,11 @@ public class BigNum
 
 	public bool IsGreaterThan(BigNum compared)
 	{
+		// Zero is stored with power 0, so it ranks by value alone against a fraction.
+		if (value == 0 || compared.value == 0)
+		{
+			return value > compared.value;
+		}
 		// Comparing powers first only works because both numbers are normalized.
 		if (pow > compared.pow)
 		{

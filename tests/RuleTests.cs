@@ -26,6 +26,9 @@ public class RuleTests
         Assert.Equal(5200f, five.Add(new BigNum(2, 2)).GetSmallNumber(), 0.01f);
         Assert.Equal(4800f, five.Subtract(new BigNum(2, 2)).GetSmallNumber(), 0.01f);
         Assert.Equal(0f, five.Subtract(new BigNum(6, 3)).GetSmallNumber());
+        var half = new BigNum(0.5f);
+        Assert.True(half.IsGreaterThan(new BigNum(0)));
+        Assert.Equal(0f, new BigNum(0).Subtract(half).GetSmallNumber());
         BigNum big = new BigNum(3900000).Multiply(1000f).Multiply(3);
         Assert.Equal(10, big.pow);
         Assert.Equal(1.17f, big.value, 0.0001f);
