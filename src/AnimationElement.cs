@@ -180,6 +180,9 @@ public class AnimationElement : MonoBehaviour
     {
         // Back animate child elements before toggling current
         yield return null;
+        // A run that starts while another is animating leaves the element to that run.
+        if (isAnimating)
+            yield break;
         if(IsActive)
         {
             yield return AnimateChildElementsCoroutine();

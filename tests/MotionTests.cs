@@ -45,7 +45,8 @@ public class MotionTests : GameTest
         Assert.Equal(0f, managers.transform.localPosition.x);
         Assert.Same(managers, anim.activeElement);
 
-        Play("click PrestigeButton");
+        // A second tap while the popup opens leaves it open.
+        Play("click PrestigeButton", "click PrestigeButton");
         var scales = Frames(10, () => prestige.transform.localScale.x);
         Assert.Contains(scales, s => s > 0 && s < 1);
         Play("wait 0.5");
