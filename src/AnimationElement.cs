@@ -55,7 +55,7 @@ public class AnimationElement : MonoBehaviour
     {
         // ogPos is the rest position. Forcing a canvas update lays out rect size before Setup
         // computes off-screen positions.
-        ogPos = rect.anchoredPosition;
+        ogPos = transform.localPosition;
         Canvas.ForceUpdateCanvases();
         Setup();
     }
