@@ -30,6 +30,11 @@ public class ResumeRewardPopup : MonoBehaviour
         this.gameObject.SetActive (false);
     }
 
+    void OnDestroy()
+    {
+        EventTracker.OnAppResumed -= OnAppResumed;
+    }
+
     public void OnAppResumed(string income, string suffix, string timeOffline)
     {
         // Returning from a rewarded ad also raises a resume; the flag swallows that one and is

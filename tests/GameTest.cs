@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -74,8 +73,6 @@ public abstract class GameTest : IDisposable
         // The device token and the survey's place are read once a run, so their files stay.
         foreach (var file in Directory.GetFiles(Application.persistentDataPath).Where(f => !f.EndsWith("api.txt") && !f.EndsWith("survey.txt"))) File.Delete(file);
         PlayerPrefs.DeleteAll();
-        // The popup of a scene already destroyed still listens to this static event.
-        typeof(EventTracker).GetField("OnAppResumed", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         EventTracker.IsShowingAds = false;
         Application.logMessageReceived += OnLog;
     }
