@@ -26,8 +26,7 @@ public class LocalPushWrapperAndroid
     public static void ClearAll ()
     {
         EtceteraAndroid.cancelAllNotifications ();
-        // Only the saved copy is deleted; the in-memory list keeps its entries until the next
-        // load.
+        localNotificationIds.Clear ();
         ES2.Delete ("lpnIds");
     }
 
@@ -101,9 +100,9 @@ public class LocalPushWrapperAndroid
                 strippedString += c;
             }
         }
-        // With no digits TryParse fails and sets 0, not -1, so a custom id without digits
-        // schedules and cancels id 0.
-        int.TryParse (strippedString, out strippedId);
+        // With no digits there is no id, which -1 tells the callers.
+        if (!int.TryParse (strippedString, out strippedId))
+            strippedId = -1;
         return strippedId;
     }
 
