@@ -115,6 +115,7 @@ public class AudioManager : MonoBehaviour
 			tmpSpeaker.Init(this);
 			speakers.Add(tmpSpeaker);
 		}
+		Destroy(speakerPrefab);
 	}
 
 	//environmental sound

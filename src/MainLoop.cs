@@ -74,6 +74,7 @@ public class MainLoop : MonoBehaviour
         UnityWebRequestAsyncOperation req = API.RegisterDevice();
         yield return req;
         string result = req.webRequest.downloadHandler.text;
+        req.webRequest.Dispose();
         JToken json = JToken.Parse(result);
         string token = json.Value<string>("DeviceToken");
         API.SetDeviceToken(token);

@@ -44,6 +44,13 @@ namespace UnityEngine.Networking
             return new UnityWebRequest { url = uri, uploadHandler = new UploadHandlerRaw(System.Text.Encoding.UTF8.GetBytes(postData)) };
         }
 
+        /// <summary>
+        /// SendWebRequest has already read and released the response, so nothing is left to free.
+        /// </summary>
+        public void Dispose()
+        {
+        }
+
         public void SetRequestHeader(string name, string value)
         {
             headers[name] = value;
