@@ -104,7 +104,7 @@ public class AudioManager : MonoBehaviour
 		speakerPrefab = new GameObject();
 		speakerPrefab.name = "speaker";
 		speakerPrefab.AddComponent<Speaker>();
-		AudioSource son = speakerPrefab.AddComponent<AudioSource>() as AudioSource;
+		AudioSource son = speakerPrefab.AddComponent<AudioSource>();
 		son.spatialBlend = 0f;
 		speakerPrefab.transform.parent = this.gameObject.transform;
 		//make 30 of them, and whenever sounds are played, select speakers from this list

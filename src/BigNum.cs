@@ -31,8 +31,8 @@ public class BigNum
 		else
 		{
 			// Example: 3900000 gives pow 6 and value 3.9.
-			pow = (int)System.Math.Floor((double)Mathf.Log10(smallNum));
-			value = smallNum / (float)System.Math.Pow(10d, (double)pow);
+			pow = (int)System.Math.Floor(Mathf.Log10(smallNum));
+			value = smallNum / (float)System.Math.Pow(10d, pow);
 		}
 	}
 
@@ -45,8 +45,8 @@ public class BigNum
 		}
 		else
 		{
-			pow = (int)System.Math.Floor((double)Mathf.Log10(smallNum));
-			value = smallNum / (float)System.Math.Pow(10d, (double)pow);
+			pow = (int)System.Math.Floor(Mathf.Log10(smallNum));
+			value = smallNum / (float)System.Math.Pow(10d, pow);
 		}
 	}
 
@@ -129,7 +129,7 @@ public class BigNum
 			// The smaller number is shifted to this power: 5e3 plus 2e2 becomes 5 + 0.2, which is
 			// 5.2e3. This assumes the argument is not larger.
 			int newPow = pow - num.pow;
-			float newValue = num.value / (float)System.Math.Pow(10d, (double)newPow);
+			float newValue = num.value / (float)System.Math.Pow(10d, newPow);
 			newValue = value + newValue;
 			BigNum bn = new BigNum(newValue, pow);
 			bn.Normalize();
@@ -152,7 +152,7 @@ public class BigNum
 		}
 
 		int newPow = pow - num.pow;
-		float newValue = num.value / (float)System.Math.Pow(10d, (double)newPow);
+		float newValue = num.value / (float)System.Math.Pow(10d, newPow);
 		newValue = value - newValue;
 		BigNum bn = new BigNum(newValue, pow);
 		bn.Normalize();
@@ -166,7 +166,7 @@ public class BigNum
 
 	public float GetSmallNumber()
 	{
-		return value * (float)Math.Pow(10d, (double)pow);
+		return value * (float)Math.Pow(10d, pow);
 	}
 
 	private void Normalize()
@@ -180,7 +180,7 @@ public class BigNum
 		// Brings value back into 1..10, adjusting the power: 11.7 × 10^9 becomes 1.17 × 10^10.
 		if (value >= 10 || value < 1)
 		{
-			int newPow = (int)Math.Floor((double)Mathf.Log10(value));
+			int newPow = (int)Math.Floor(Mathf.Log10(value));
 			pow += newPow;
 			value = value / (float)Math.Pow(10d, newPow);
 		}

@@ -120,7 +120,7 @@ public class ButtonAnimator : MonoBehaviour
 
     void SpawnParticle()
     {
-        var result = Instantiate(ParticleEffect) as GameObject;
+        var result = Instantiate(ParticleEffect);
         // The clone has no parent, so localPosition is its world position.
         result.transform.localPosition = GetScreenPosition();
     }

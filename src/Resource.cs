@@ -214,7 +214,7 @@ public class Resource
     public BigNum GetIncomePerClick(BigNum globalIncomeMultiplier)
     {
         // A network with no units still earns as if it had one.
-        return new BigNum(Math.Max(1, Count)).Multiply((float)Constants.ResourceConstants[Id].BaseValue).Multiply(IncomeMultiplier).Multiply(boosterIncomeMultiplier).Multiply(globalIncomeMultiplier);
+        return new BigNum(Math.Max(1, Count)).Multiply(Constants.ResourceConstants[Id].BaseValue).Multiply(IncomeMultiplier).Multiply(boosterIncomeMultiplier).Multiply(globalIncomeMultiplier);
     }
 
     public BigNum GetClicksPerSecond()
