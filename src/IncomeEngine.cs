@@ -75,7 +75,7 @@ public class IncomeEngine
 
         // Hype and booster factors are reset each call so boosters that expired since the last
         // tick stop counting.
-        HypeMultiplier = 1.1f;
+        HypeMultiplier = Constants.HypeMultiplier;
         boosterIncomeMultiplier = new BigNum(1);
         boosterSpeedMultiplier = new BigNum(1);
         IsBoosted = false;
