@@ -188,9 +188,7 @@ public class BigNum
 
 	public override string ToString()
 	{
-		var result = value.ToString() + " *10 ^" + pow.ToString();
-
-		return result;
+		return value.ToString() + " *10 ^" + pow.ToString();
 	}
 
 	public bool NonZero()

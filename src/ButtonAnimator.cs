@@ -41,8 +41,7 @@ public class ButtonAnimator : MonoBehaviour
     Vector2 GetScreenPosition()
     {
         // Camera.main must exist, or this throws a null reference.
-        Vector2 pos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-        return pos;
+        return Camera.main.ScreenToWorldPoint(Input.mousePosition);
     }
 
     public void StartWiggle()

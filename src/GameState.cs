@@ -74,9 +74,8 @@ public class GameState
             div = new BigNum(Mathf.RoundToInt(div.GetSmallNumber()));
         }
         //now we subtract the existing superfollowers
-        var diff = div.Subtract(TotalSuperFollowers);
         // The result is the gain over what is already owned, not the total.
-        return diff;
+        return div.Subtract(TotalSuperFollowers);
     }
 
     //Calculates and adds the super followers

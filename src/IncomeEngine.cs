@@ -108,8 +108,7 @@ public class IncomeEngine
         //For each resource
         foreach (Resource r in resources)
         {
-            var p = r.Step(deltaTime, GetGlobalIncomeMultiplier(), GetGlobalSpeedMultiplier(), HypeMultiplier);
-            netIncome = netIncome.Add(p);
+            netIncome = netIncome.Add(r.Step(deltaTime, GetGlobalIncomeMultiplier(), GetGlobalSpeedMultiplier(), HypeMultiplier));
         }
 
         // The multiplier is applied to the summed income, so both Income and TotalIncome receive

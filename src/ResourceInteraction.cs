@@ -452,7 +452,7 @@ public class ResourceInteraction : MonoBehaviour
         if (HypeParticle && !IsHyped)
         {
             AudioManager.Instance.PlayClip(hypeSound);
-            GameObject hypeParticle = GameObject.Instantiate(HypeParticle, Camera.main.ScreenToWorldPoint(Input.mousePosition + Vector3.up * 1.2f), Quaternion.identity);
+            GameObject.Instantiate(HypeParticle, Camera.main.ScreenToWorldPoint(Input.mousePosition + Vector3.up * 1.2f), Quaternion.identity);
         }
         IsHyped = true;
         if (HypeCoroutine == null)
