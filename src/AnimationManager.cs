@@ -10,7 +10,7 @@ public class AnimationManager : MonoBehaviour
 {
 	private List<AnimationElement> elements = new List<AnimationElement>();
 	private Queue<AnimationElement> queue = new Queue<AnimationElement>();
-	private AnimationElement[] e;
+	private AnimationElement[] allElements;
 	public AnimationElement activeElement;
 	public AnimationElement ToastElement;
 	public bool PupupIsShowing = false;
@@ -22,7 +22,7 @@ public class AnimationManager : MonoBehaviour
 	void Start ()
 	{
 		// Inactive children are included, so hidden panels are found.
-		e = GetComponentsInChildren<AnimationElement>(true);
+		allElements = GetComponentsInChildren<AnimationElement>(true);
 		GetElements();
 		ToggleElements();
 		instance = this;
@@ -31,9 +31,9 @@ public class AnimationManager : MonoBehaviour
 	private void GetElements()
 	{
 		elements.Clear();
-		for (int i = 0; i < e.Length; i++) {
-			if(!e[i].isChild) {
-				elements.Add(e[i]);
+		for (int i = 0; i < allElements.Length; i++) {
+			if(!allElements[i].isChild) {
+				elements.Add(allElements[i]);
 			}
 		}
 	}

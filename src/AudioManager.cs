@@ -104,8 +104,8 @@ public class AudioManager : MonoBehaviour
 		speakerPrefab = new GameObject();
 		speakerPrefab.name = "speaker";
 		speakerPrefab.AddComponent<Speaker>();
-		AudioSource son = speakerPrefab.AddComponent<AudioSource>();
-		son.spatialBlend = 0f;
+		AudioSource source = speakerPrefab.AddComponent<AudioSource>();
+		source.spatialBlend = 0f;
 		speakerPrefab.transform.parent = this.gameObject.transform;
 		//make 30 of them, and whenever sounds are played, select speakers from this list
 		for (int i = 0; i < 30; i++)
